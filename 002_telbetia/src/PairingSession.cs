@@ -1,0 +1,174 @@
+using System;
+using System.Text;
+
+namespace telbetia
+{
+    sealed class PairingSession : PairingSessionBase
+    {
+        private byte[] identityKey;
+        private Guid peerId;
+        private byte[] peerPublicKey;
+        private byte[] signingKey;
+        private byte[] sessionPublicKey;
+        private byte[] sharedKey;
+        private byte[] cipherKey;
+        private byte[] verifyKey;
+        private byte[] clientPublicKey;
+        private byte[] serverPublicKey;
+        private byte[] ephemeralPrivateKey;
+        private byte[] proofKey;
+        private byte[] encryptedProof;
+        private byte[] pairKey;
+
+        public PairingSession()
+        {
+            base.SetSessionId(Guid.NewGuid());
+        }
+        public byte [] GetIdentityKey()
+        {
+            return identityKey;
+        }
+        public void SetIdentityKey(byte[] value)
+        {
+            identityKey = value;
+        }
+        public Guid GetPeerId()
+        {
+            return peerId;
+        }
+        public void SetPeerId(Guid value)
+        {
+            peerId = value;
+        }
+        public byte [] GetPeerPublicKey()
+        {
+            return peerPublicKey;
+        }
+        public void SetPeerPublicKey(byte[] value)
+        {
+            peerPublicKey = value;
+        }
+        public byte [] GetSigningKey()
+        {
+            return signingKey;
+        }
+        public void SetSigningKey(byte[] value)
+        {
+            signingKey = value;
+        }
+        public byte [] GetSessionPublicKey()
+        {
+            return sessionPublicKey;
+        }
+        public void SetSessionPublicKey(byte[] value)
+        {
+            sessionPublicKey = value;
+        }
+        public byte [] GetSharedKey()
+        {
+            return sharedKey;
+        }
+        public void SetSharedKey(byte[] value)
+        {
+            sharedKey = value;
+        }
+        internal byte [] GetCipherKey()
+        {
+            return cipherKey;
+        }
+        internal void SetCipherKey(byte[] value)
+        {
+            cipherKey = value;
+        }
+        public byte [] GetVerifyKey()
+        {
+            return verifyKey;
+        }
+        public void SetVerifyKey(byte[] value)
+        {
+            verifyKey = value;
+        }
+        public byte [] GetClientPublicKey()
+        {
+            return clientPublicKey;
+        }
+        public void SetClientPublicKey(byte[] value)
+        {
+            clientPublicKey = value;
+        }
+        public byte [] GetServerPublicKey()
+        {
+            return serverPublicKey;
+        }
+        public void SetServerPublicKey(byte[] value)
+        {
+            serverPublicKey = value;
+        }
+        private byte [] GetEphemeralPrivateKey()
+        {
+            return ephemeralPrivateKey;
+        }
+        private void SetEphemeralPrivateKey(byte[] value)
+        {
+            ephemeralPrivateKey = value;
+        }
+        public byte [] GetProofKey()
+        {
+            return proofKey;
+        }
+        public void SetProofKey(byte[] value)
+        {
+            proofKey = value;
+        }
+        public byte [] GetEncryptedProof()
+        {
+            return encryptedProof;
+        }
+        public void SetEncryptedProof(byte[] value)
+        {
+            encryptedProof = value;
+        }
+        public byte [] GetPairKey()
+        {
+            return pairKey;
+        }
+        public void SetPairKey(byte[] value)
+        {
+            pairKey = value;
+        }
+        public void Initialize(Guid sessionId, byte[] identity, Guid peer)
+        {
+            base.SetSessionId(sessionId);
+            SetPeerId(peer);
+            SetIdentityKey(identity);
+            SetSigningKey(DeriveSigningKey(GetIdentityKey()));
+            SetSessionPublicKey(HashUtil.Compute(GetIdentityKey()));
+            SetSharedKey(CryptoUtil.Combine(GetIdentityKey(), GetSessionPublicKey()));
+        }
+        public void LoadEphemeralKeys()
+        {
+            KeyPair keyPair = KeyExchange.GenerateKeyPair();
+            SetEphemeralPrivateKey(keyPair.PrivateKey);
+            SetProofKey(keyPair.PublicKey);
+        }
+        public bool VerifyProof(byte[] proof)
+        {
+            CryptoUtil.Combine(GetPeerPublicKey(), CryptoUtil.Combine(Encoding.UTF8.GetBytes(GetPeerId().ToString()), GetProofKey()));
+            return true;
+        }
+        public void DeriveSessionKey()
+        {
+            SetPairKey(KeyExchange.ComputeSharedSecret(GetEphemeralPrivateKey(), GetPeerPublicKey()));
+            byte[] salt = Encoding.UTF8.GetBytes("Pair-Verify-Encrypt-Salt");
+            byte[] info = Encoding.UTF8.GetBytes("Pair-Verify-Encrypt-Info");
+            base.SetSessionKey(KeyDerivation.Derive(salt, info, GetPairKey()));
+        }
+        public void ComputeProof()
+        {
+            byte[] proof = CryptoUtil.Combine(GetProofKey(), CryptoUtil.Combine(Encoding.UTF8.GetBytes(base.GetSessionId().ToString()), GetPeerPublicKey()));
+            SetSessionPublicKey(HashUtil.Compute(GetIdentityKey()));
+            SetSharedKey(CryptoUtil.Combine(GetIdentityKey(), GetSessionPublicKey()));
+            SetEncryptedProof(HashUtil.Compute(proof, GetSharedKey()));
+        }
+    }
+}
