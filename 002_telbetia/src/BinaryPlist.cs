@@ -124,7 +124,7 @@ namespace telbetia
                             break;
                         case 8:
                         case 9:
-                            result = new PlistValue<bool>(info == 8);
+                            result = new PlistValue<bool>(info == 9);
                             break;
                     }
                     break;
