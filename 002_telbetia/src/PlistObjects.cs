@@ -99,6 +99,10 @@ namespace telbetia
         {
             return EqualityComparer<T>.Default.GetHashCode(value);
         }
+        public override string ToString()
+        {
+            return Convert.ToString(value);
+        }
     }
     sealed class PlistNull : PlistObject
     {
