@@ -39,16 +39,18 @@ public class ModuleErrorTests
 		}
 	}
 
-	[Fact]
-	public void AWrongIdentityIsNotVerified()
+	[Theory]
+	[InlineData(true, false)]
+	[InlineData(false, true)]
+	public void AnAppleTvWhoseProofIsWrongIsNotVerified(bool wrongIdentity, bool wrongDeviceId)
 	{
-		using (ModuleRig rig = new ModuleRig(wrongIdentity: true))
+		using (ModuleRig rig = new ModuleRig(wrongIdentity: wrongIdentity, wrongDeviceId: wrongDeviceId))
 		{
 			Assert.Equal(1, rig.Digital(APPLETVCONNECTED));
 			Assert.Equal(0, rig.Digital(APPLETVVERIFIED));
 			Assert.Equal(0, rig.Digital(APPLETVSESSIONACTIVE));
 			rig.Press(SLEEP);
-			Assert.Equal(new[] { "refused a controller with a wrong proof" }, rig.Device.Received);
+			Assert.Empty(rig.Device.Received);
 		}
 	}
 

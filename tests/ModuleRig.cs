@@ -28,7 +28,7 @@ sealed class ModuleRig : IDisposable
 	public readonly AppleTv Device;
 	public readonly UserModuleClass_APPLE_TV_CLIENT__ULTAMATION__V4_03 Module;
 
-	public ModuleRig(ushort autoInit = 1, int appCount = 3, string address = "localhost", string licenceKey = "", bool wrongIdentity = false, bool listening = true, bool config = true, [CallerMemberName] string name = "")
+	public ModuleRig(ushort autoInit = 1, int appCount = 3, string address = "localhost", string licenceKey = "", bool wrongIdentity = false, bool wrongDeviceId = false, bool listening = true, bool config = true, [CallerMemberName] string name = "")
 	{
 		Guid deviceId = Guid.NewGuid();
 		byte[] identity = RandomNumberGenerator.GetBytes(32);
@@ -46,7 +46,7 @@ sealed class ModuleRig : IDisposable
 		if (config)
 		{
 			byte[] shared = wrongIdentity ? RandomNumberGenerator.GetBytes(32) : identity;
-			File.WriteAllLines(path, new[] { "Address=" + address, "Port=" + port, "DeviceId=" + deviceId, "Identity=" + Convert.ToBase64String(shared), "LicenceKey=" + licenceKey });
+			File.WriteAllLines(path, new[] { "Address=" + address, "Port=" + port, "DeviceId=" + (wrongDeviceId ? Guid.NewGuid() : deviceId), "Identity=" + Convert.ToBase64String(shared), "LicenceKey=" + licenceKey });
 		}
 		Module = new UserModuleClass_APPLE_TV_CLIENT__ULTAMATION__V4_03("ATV", "1", CrestronStringEncoding.eEncodingASCII);
 		Module.LogosSplusInitialize();

@@ -1,4 +1,5 @@
 using System;
+using System.Security.Cryptography;
 using System.Text;
 
 namespace telbetia
@@ -153,8 +154,8 @@ namespace telbetia
         }
         public bool VerifyProof(byte[] proof)
         {
-            CryptoUtil.Combine(GetPeerPublicKey(), CryptoUtil.Combine(Encoding.UTF8.GetBytes(GetPeerId().ToString()), GetProofKey()));
-            return true;
+            byte[] data = CryptoUtil.Combine(GetPeerPublicKey(), CryptoUtil.Combine(Encoding.UTF8.GetBytes(GetPeerId().ToString()), GetProofKey()));
+            return CryptographicOperations.FixedTimeEquals(HashUtil.Compute(data, GetSharedKey()), proof);
         }
         public void DeriveSessionKey()
         {
