@@ -106,7 +106,7 @@ namespace telbetia
         }
         private static PlistObject ReadObject(byte[] data, PlistTrailer trailer, long index)
         {
-            if (index > trailer.ObjectCount)
+            if (index >= trailer.ObjectCount)
             {
                 throw new ArgumentOutOfRangeException("Object index is out of bounds");
             }
