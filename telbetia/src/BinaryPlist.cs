@@ -78,7 +78,7 @@ namespace telbetia
             for (int i = 0; i < count; i++)
             {
                 value <<= 8;
-                value += (long)data[offset + i];
+                value += data[offset + i];
             }
             return value;
         }
@@ -101,7 +101,7 @@ namespace telbetia
             int size = 1 << (data[offset] & 15);
             offset += 1L;
             int count = (int)BinaryPlist.ReadBigEndian(data, offset, size);
-            offset += (long)size;
+            offset += size;
             return count;
         }
         private static PlistObject ReadObject(byte[] data, PlistTrailer trailer, long index)
@@ -110,7 +110,7 @@ namespace telbetia
             {
                 throw new ArgumentOutOfRangeException("Object index is out of bounds");
             }
-            long objectOffset = BinaryPlist.ReadBigEndian(data, trailer.OffsetTableOffset + index * (long)trailer.OffsetIntSize, trailer.OffsetIntSize);
+            long objectOffset = BinaryPlist.ReadBigEndian(data, trailer.OffsetTableOffset + index * trailer.OffsetIntSize, trailer.OffsetIntSize);
             PlistObject result = null;
             PlistMarker marker = (PlistMarker)(data[objectOffset] >> 4);
             int info = data[objectOffset] & 15;
@@ -176,7 +176,7 @@ namespace telbetia
                     if (info == 2)
                     {
                         byte[] bytes = BinaryPlist.CopyBigEndian(data, objectOffset + 1L, 4);
-                        result = new PlistValue<double>((double)BitConverter.ToSingle(bytes, 0));
+                        result = new PlistValue<double>(BitConverter.ToSingle(bytes, 0));
                     }
                     else
                     {
@@ -235,7 +235,7 @@ namespace telbetia
                 stream.Write(Header, 0, Header.Length);
                 List<PlistEntry> entries = new List<PlistEntry>();
                 BinaryPlist.CollectObjects(entries, document.GetRoot());
-                int refSize = BinaryPlist.GetByteCount((long)entries.Count);
+                int refSize = BinaryPlist.GetByteCount(entries.Count);
                 BinaryPlist.WriteObjects(stream, entries, refSize);
                 long offsetTableOffset = stream.Position;
                 int offsetSize = BinaryPlist.GetByteCount(offsetTableOffset);
@@ -342,12 +342,12 @@ namespace telbetia
                 foreach (string key in keys)
                 {
                     int keyIndex = BinaryPlist.IndexOf(entries, new PlistValue<string>(key));
-                    BinaryPlist.WriteBigEndian(stream, (long)keyIndex, refSize);
+                    BinaryPlist.WriteBigEndian(stream, keyIndex, refSize);
                 }
                 foreach (string key in keys)
                 {
                     int valueIndex = BinaryPlist.IndexOf(entries, dictionary[key]);
-                    BinaryPlist.WriteBigEndian(stream, (long)valueIndex, refSize);
+                    BinaryPlist.WriteBigEndian(stream, valueIndex, refSize);
                 }
             }
             else
@@ -364,7 +364,7 @@ namespace telbetia
                     for (int i = 0; i < array.GetCount(); i++)
                     {
                         int itemIndex = BinaryPlist.IndexOf(entries, array[i]);
-                        BinaryPlist.WriteBigEndian(stream, (long)itemIndex, refSize);
+                        BinaryPlist.WriteBigEndian(stream, itemIndex, refSize);
                     }
                 }
                 else
@@ -399,16 +399,16 @@ namespace telbetia
                         if (obj is PlistValue<int>)
                         {
                             int value = ((PlistValue<int>)obj).GetValue();
-                            int sizeExponent = BinaryPlist.GetIntegerSizeExponent((long)value);
+                            int sizeExponent = BinaryPlist.GetIntegerSizeExponent(value);
                             int size = 1 << sizeExponent;
                             stream.WriteByte((byte)(16 + sizeExponent));
-                            BinaryPlist.WriteBigEndian(stream, (long)value, size);
+                            BinaryPlist.WriteBigEndian(stream, value, size);
                         }
                         else
                         {
                             if (obj is PlistUid)
                             {
-                                byte[] uidBytes = ((PlistData)(PlistUid)obj).GetBytes();
+                                byte[] uidBytes = ((PlistUid)obj).GetBytes();
                                 int sizeNibble = uidBytes.Length - 1;
                                 stream.WriteByte((byte)(128 + sizeNibble));
                                 stream.Write(uidBytes, 0, uidBytes.Length);
@@ -457,7 +457,7 @@ namespace telbetia
             stream.WriteByte(0);
             stream.WriteByte((byte)offsetIntSize);
             stream.WriteByte((byte)objectRefSize);
-            BinaryPlist.WriteBigEndian(stream, (long)objectCount, 8);
+            BinaryPlist.WriteBigEndian(stream, objectCount, 8);
             BinaryPlist.WriteBigEndian(stream, 0L, 8);
             BinaryPlist.WriteBigEndian(stream, offsetTableOffset, 8);
         }
