@@ -44,17 +44,7 @@ namespace telbetia
             }
         }
         private static readonly DateTime ReferenceDate = new DateTime(2001, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-        private static readonly byte[] Header = new byte[]
-		{
-			98,
-			112,
-			108,
-			105,
-			115,
-			116,
-			48,
-			48
-		};
+        private static readonly byte[] Header = Encoding.ASCII.GetBytes("bplist00");
         public static PlistDocument Parse(byte[] data)
         {
             for (int i = 0; i < Header.Length; i++)
@@ -94,7 +84,7 @@ namespace telbetia
         }
         private static int ReadCount(byte[] data, ref long offset)
         {
-            if (data[offset] >> 4 != 1)
+            if ((PlistMarker)(data[offset] >> 4) != PlistMarker.Integer)
             {
                 throw new Exception("Trying to read a value as Int, but it aint");
             }
@@ -263,15 +253,15 @@ namespace telbetia
         }
         private static int GetIntegerSizeExponent(long value)
         {
-            if ((value & -4294967296L) != 0L)
+            if ((value & ~0xFFFFFFFFL) != 0L)
             {
                 return 3;
             }
-            if ((value & 4294901760L) != 0L)
+            if ((value & 0xFFFF0000L) != 0L)
             {
                 return 2;
             }
-            if ((value & 65280L) != 0L)
+            if ((value & 0xFF00L) != 0L)
             {
                 return 1;
             }
@@ -333,7 +323,7 @@ namespace telbetia
             {
                 PlistDictionary dictionary = (PlistDictionary)obj;
                 int countNibble = (dictionary.GetCount() < 15) ? dictionary.GetCount() : 15;
-                stream.WriteByte((byte)(208 + countNibble));
+                stream.WriteByte((byte)(((int)PlistMarker.Dict << 4) + countNibble));
                 if (dictionary.GetCount() >= 15)
                 {
                     BinaryPlist.WriteObject(stream, entries, new PlistValue<int>(dictionary.GetCount()), refSize);
@@ -356,7 +346,7 @@ namespace telbetia
                 {
                     PlistArray array = (PlistArray)obj;
                     int countNibble = (array.GetCount() < 15) ? array.GetCount() : 15;
-                    stream.WriteByte((byte)(160 + countNibble));
+                    stream.WriteByte((byte)(((int)PlistMarker.Array << 4) + countNibble));
                     if (array.GetCount() >= 15)
                     {
                         BinaryPlist.WriteObject(stream, entries, new PlistValue<int>(array.GetCount()), refSize);
@@ -401,7 +391,7 @@ namespace telbetia
                             int value = ((PlistValue<int>)obj).GetValue();
                             int sizeExponent = BinaryPlist.GetIntegerSizeExponent(value);
                             int size = 1 << sizeExponent;
-                            stream.WriteByte((byte)(16 + sizeExponent));
+                            stream.WriteByte((byte)(((int)PlistMarker.Integer << 4) + sizeExponent));
                             BinaryPlist.WriteBigEndian(stream, value, size);
                         }
                         else
@@ -410,7 +400,7 @@ namespace telbetia
                             {
                                 byte[] uidBytes = ((PlistUid)obj).GetBytes();
                                 int sizeNibble = uidBytes.Length - 1;
-                                stream.WriteByte((byte)(128 + sizeNibble));
+                                stream.WriteByte((byte)(((int)PlistMarker.Uid << 4) + sizeNibble));
                                 stream.Write(uidBytes, 0, uidBytes.Length);
                             }
                             else
@@ -420,7 +410,7 @@ namespace telbetia
                                     byte[] dataBytes = ((PlistData)obj).GetBytes();
                                     int length = dataBytes.Length;
                                     int lengthNibble = (length < 15) ? length : 15;
-                                    stream.WriteByte((byte)(64 + lengthNibble));
+                                    stream.WriteByte((byte)(((int)PlistMarker.Data << 4) + lengthNibble));
                                     if (length >= 15)
                                     {
                                         BinaryPlist.WriteObject(stream, entries, new PlistValue<int>(length), refSize);
