@@ -295,7 +295,7 @@ namespace Ultamation.SimplSharp.CompanionLink
             session.Initialize(Guid.NewGuid(), identity, deviceId);
             session.LoadEphemeralKeys();
             PlistDictionary start = new PlistDictionary();
-            start["pk"] = NewData(session.GetProofKey());
+            start["pk"] = NewData(session.GetEphemeralPublicKey());
             start["sid"] = new PlistValue<string>(session.GetSessionId().ToString());
             SendFrame(link, VerifyStart, start);
             PlistDictionary reply = ReadFrame(link);
@@ -307,7 +307,7 @@ namespace Ultamation.SimplSharp.CompanionLink
             session.DeriveSessionKey();
             session.ComputeProof();
             PlistDictionary next = new PlistDictionary();
-            next["proof"] = NewData(session.GetEncryptedProof());
+            next["proof"] = NewData(session.GetProof());
             SendFrame(link, VerifyNext, next);
             PlistValue<bool> ok = ReadFrame(link)["ok"] as PlistValue<bool>;
             return ok != null && ok.GetValue();

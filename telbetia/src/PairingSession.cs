@@ -10,15 +10,15 @@ namespace telbetia
         private Guid peerId;
         private byte[] peerPublicKey;
         private byte[] signingKey;
-        private byte[] sessionPublicKey;
+        private byte[] identityHash;
         private byte[] sharedKey;
         private byte[] cipherKey;
         private byte[] verifyKey;
         private byte[] clientPublicKey;
         private byte[] serverPublicKey;
         private byte[] ephemeralPrivateKey;
-        private byte[] proofKey;
-        private byte[] encryptedProof;
+        private byte[] ephemeralPublicKey;
+        private byte[] proof;
         private byte[] pairKey;
 
         public PairingSession()
@@ -57,13 +57,13 @@ namespace telbetia
         {
             signingKey = value;
         }
-        public byte [] GetSessionPublicKey()
+        public byte [] GetIdentityHash()
         {
-            return sessionPublicKey;
+            return identityHash;
         }
-        public void SetSessionPublicKey(byte[] value)
+        public void SetIdentityHash(byte[] value)
         {
-            sessionPublicKey = value;
+            identityHash = value;
         }
         public byte [] GetSharedKey()
         {
@@ -113,21 +113,21 @@ namespace telbetia
         {
             ephemeralPrivateKey = value;
         }
-        public byte [] GetProofKey()
+        public byte [] GetEphemeralPublicKey()
         {
-            return proofKey;
+            return ephemeralPublicKey;
         }
-        public void SetProofKey(byte[] value)
+        public void SetEphemeralPublicKey(byte[] value)
         {
-            proofKey = value;
+            ephemeralPublicKey = value;
         }
-        public byte [] GetEncryptedProof()
+        public byte [] GetProof()
         {
-            return encryptedProof;
+            return proof;
         }
-        public void SetEncryptedProof(byte[] value)
+        public void SetProof(byte[] value)
         {
-            encryptedProof = value;
+            proof = value;
         }
         public byte [] GetPairKey()
         {
@@ -143,18 +143,18 @@ namespace telbetia
             SetPeerId(peer);
             SetIdentityKey(identity);
             SetSigningKey(DeriveSigningKey(GetIdentityKey()));
-            SetSessionPublicKey(HashUtil.Compute(GetIdentityKey()));
-            SetSharedKey(CryptoUtil.Combine(GetIdentityKey(), GetSessionPublicKey()));
+            SetIdentityHash(HashUtil.Compute(GetIdentityKey()));
+            SetSharedKey(CryptoUtil.Combine(GetIdentityKey(), GetIdentityHash()));
         }
         public void LoadEphemeralKeys()
         {
             KeyPair keyPair = KeyExchange.GenerateKeyPair();
             SetEphemeralPrivateKey(keyPair.PrivateKey);
-            SetProofKey(keyPair.PublicKey);
+            SetEphemeralPublicKey(keyPair.PublicKey);
         }
         public bool VerifyProof(byte[] proof)
         {
-            byte[] data = CryptoUtil.Combine(GetPeerPublicKey(), CryptoUtil.Combine(Encoding.UTF8.GetBytes(GetPeerId().ToString()), GetProofKey()));
+            byte[] data = CryptoUtil.Combine(GetPeerPublicKey(), CryptoUtil.Combine(Encoding.UTF8.GetBytes(GetPeerId().ToString()), GetEphemeralPublicKey()));
             return CryptographicOperations.FixedTimeEquals(HashUtil.Compute(data, GetSharedKey()), proof);
         }
         public void DeriveSessionKey()
@@ -166,10 +166,10 @@ namespace telbetia
         }
         public void ComputeProof()
         {
-            byte[] proof = CryptoUtil.Combine(GetProofKey(), CryptoUtil.Combine(Encoding.UTF8.GetBytes(base.GetSessionId().ToString()), GetPeerPublicKey()));
-            SetSessionPublicKey(HashUtil.Compute(GetIdentityKey()));
-            SetSharedKey(CryptoUtil.Combine(GetIdentityKey(), GetSessionPublicKey()));
-            SetEncryptedProof(HashUtil.Compute(proof, GetSharedKey()));
+            byte[] data = CryptoUtil.Combine(GetEphemeralPublicKey(), CryptoUtil.Combine(Encoding.UTF8.GetBytes(base.GetSessionId().ToString()), GetPeerPublicKey()));
+            SetIdentityHash(HashUtil.Compute(GetIdentityKey()));
+            SetSharedKey(CryptoUtil.Combine(GetIdentityKey(), GetIdentityHash()));
+            SetProof(HashUtil.Compute(data, GetSharedKey()));
         }
     }
 }
