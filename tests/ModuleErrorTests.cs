@@ -3,7 +3,7 @@ using Xunit;
 using static ModuleRig;
 
 /// <summary>
-/// The failures the jobs rest on: each start step that fails stops the ones after it, and a
+/// What goes wrong: each start step that fails stops the ones after it, and a
 /// command the Apple TV can't take changes nothing.
 /// </summary>
 public class ModuleErrorTests

@@ -5,7 +5,7 @@ using Xunit;
 using static ModuleRig;
 
 /// <summary>
-/// One test a job of the module's signals, through the module as the SIMPL program joins it.
+/// What each of the module's signals does, through the module as the SIMPL program joins it.
 /// </summary>
 public class ModuleJobTests
 {

@@ -227,7 +227,7 @@ namespace Ultamation.SimplSharp.CompanionLink
             Raise(UpdateLicenceKeyOk, e.IsValid() && !e.IsTrial());
         }
         /// <summary>
-        /// Steps 3 to 6 of the start: resolve, connect, pair-verify, start the session.
+        /// The start after the config and the licence: resolve, connect, pair-verify, start the session.
         /// </summary>
         private void Connect()
         {
